@@ -17,5 +17,18 @@ namespace ReminderSystem.Properties
         return ReminderSystem.Properties.Settings.defaultInstance;
       }
     }
+
+    /// <summary>
+    /// The main program that a reminder's action button starts, relative to this program's folder.
+    /// </summary>
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("Cleaner.exe")]
+    public string MainProgramPath
+    {
+      get
+      {
+        return (string) this["MainProgramPath"];
+      }
+    }
   }
 }
