@@ -2,6 +2,7 @@ using ReminderSystem.Controls;
 using ReminderSystem.NotificationCenter;
 using ReminderSystem.Reminders;
 using ReminderSystem.Reminders.ReminderParamaters;
+using ReminderSystem.SingleInstance;
 using System.Windows;
 using System.Collections.Generic;
 
@@ -26,6 +27,14 @@ namespace ReminderSystem {
         /// </summary>
         protected override void OnStartup(System.Windows.StartupEventArgs e) {
             base.OnStartup(e);
+
+            // A running instance shows this start's reminder, and this start ends before it shows
+            // anything; else this start becomes the instance that later starts reach.
+            if (SingleInstanceService.TrySendToRunningInstance(e.Args)) {
+                Shutdown();
+                return;
+            }
+            SingleInstanceService.Host();
 
             NotificationsPopupManager<MainWindow>.NotificationAreaWidth = 330;
             NotificationsPopupManager<MainWindow>.Current.NotificationAttachStarted += PopupManager_NotificationAttachStarted;
