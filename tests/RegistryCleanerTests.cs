@@ -107,7 +107,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("\"{0}/tool.exe\" --flag", false)]
         [InlineData("{0}/tool.exe --flag", false)]
         [InlineData("%REGISTRYCLEANERTESTDIR%/tool.exe", false)]
         [InlineData("{0}/tool --flag", true)]

@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EnglishTextsHoldEveryPropertyAndFillTheOtherCulturesGaps()
+        public void EnglishTextsHoldEveryPropertyAndFillTheOtherCulturesGapsAndAnUnknownCultureHasNone()
         {
             ReminderSystemLocalizedResources english = ReminderSystemLocalizedResources.LoadLocalizedResource("en");
             ReminderSystemLocalizedResources russian = ReminderSystemLocalizedResources.LoadLocalizedResource("ru");
@@ -85,6 +85,7 @@ namespace Tests
             Assert.Equal("Registry monitor", english.ReminderHeaderRegistryMonitor);
             Assert.Equal("Монитор реестра", russian.ReminderHeaderRegistryMonitor);
             Assert.Equal(english.GbFull, russian.GbFull);
+            Assert.Null(ReminderSystemLocalizedResources.LoadLocalizedResource("xx"));
         }
 
         [Theory]

@@ -180,7 +180,7 @@ namespace RegistryCleaner
             DeleteBackupFile(backupFilePath);
 
 
-            Logger.Log("End CreateBackup");
+            Logger.Log("End RestoreBackup");
         }
 
         /// <summary>
