@@ -14,11 +14,6 @@ namespace Common.Globalization
             DependencyProperty.RegisterAttached("LocalizedResourcesContainer", typeof(object), typeof(UILocalizer),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
 
-        public static object GetLocalizedResourcesContainer(DependencyObject element)
-        {
-            return element.GetValue(LocalizedResourcesContainerProperty);
-        }
-
         public static void SetLocalizedResourcesContainer(DependencyObject element, object value)
         {
             element.SetValue(LocalizedResourcesContainerProperty, value);
