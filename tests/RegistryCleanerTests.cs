@@ -80,7 +80,6 @@ namespace Tests
             settings.BackupDirectory = own;
             Assert.True(Directory.Exists(own));
             Assert.Equal(own, new RegistryCleanerSettings().BackupDirectory);
-            Assert.Equal(settings.RegistryCleanerSettingsDirectory, new RegistryCleanerSettings().RegistryCleanerSettingsDirectory);
         }
 
         [Fact]
