@@ -229,6 +229,30 @@ namespace Tests
         }
 
         [Fact]
+        public void RestoreKeepsTheBackupWhenAKeyOfItCannotBeOpened()
+        {
+            string name = BackupOf("saved");
+            string path = Path.Combine(RegistryCleanerSettings.Default.BackupDirectory, name);
+            var serializer = new XmlSerializer(typeof(XmlRegistryError[]));
+            XmlRegistryError[] records;
+            using (var reader = new StreamReader(path))
+                records = (XmlRegistryError[])serializer.Deserialize(reader);
+            // A key name longer than the registry's 255 characters makes CreateSubKey throw, as a
+            // machine-wide key does for a user without administrative rights.
+            records = records.Concat(new[] { new XmlRegistryError { BaseKey = "HKEY_CURRENT_USER",
+                SubKey = _testKey + @"\" + new string('k', 256), Values = records[0].Values } }).ToArray();
+            using (var writer = new StreamWriter(path))
+                serializer.Serialize(writer, records);
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(_testKey))
+                key.SetValue("Setting", "current");
+
+            new Restorer(_master).Restore(name);
+
+            Assert.Equal("saved", ReadTestValue("Setting"));
+            Assert.True(File.Exists(path));
+        }
+
+        [Fact]
         public void RestoreOfANameNotInTheFolderChangesNothing()
         {
             string name = BackupOf("saved");

@@ -123,11 +123,15 @@ namespace RegistryCleaner
             // is read.
             XmlRegistryError[] records = ser.Deserialize(XmlReader.Create(reader, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as XmlRegistryError[];
 
-            // An empty or unreadable backup returns early, which leaves the reader open and keeps
-            // the file on disk.
-            if (records == null || records.Length == 0) return;
+            // An empty or unreadable backup returns early and keeps the file on disk.
+            if (records == null || records.Length == 0)
+            {
+                reader.Close();
+                return;
+            }
 
 
+            bool allRecordsRestored = true;
 
             for (int i = 0; i < records.Length; i++)
             {
@@ -143,8 +147,8 @@ namespace RegistryCleaner
                 RegScannerMasterClass.InvokeRestoringRegKeyChangedDelegate(strBaseKey + @"\" + sk);
                 try
                 {
-                    // CreateSubKey opens the key or recreates it when it is missing; exceptions
-                    // are swallowed, and then the record's values are skipped.
+                    // CreateSubKey opens the key or recreates it when it is missing; an exception
+                    // skips the record's values and keeps the backup file for a later restore.
                     strBaseKey = strBaseKey.ToUpper();
                     if (strBaseKey.CompareTo("HKEY_CLASSES_ROOT") == 0)
                         rKey = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(sk, Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
@@ -160,6 +164,7 @@ namespace RegistryCleaner
                 }
                 catch (Exception)
                 {
+                    allRecordsRestored = false;
                 }
 
                 if (rKey != null)
@@ -171,13 +176,15 @@ namespace RegistryCleaner
                             // numbers and binary data keep their registry type.
                             rKey.SetValue(v.Name, v.Value, v.Type);
                         }
+                    rKey.Close();
                 }
             }
 
             reader.Close();
-            // The backup file is deleted once it has been applied, so the same backup is never
-            // restored twice.
-            DeleteBackupFile(backupFilePath);
+            // The backup file is deleted once all of its records have been applied, so the same
+            // backup is never restored twice.
+            if (allRecordsRestored)
+                DeleteBackupFile(backupFilePath);
 
 
             Logger.Log("End RestoreBackup");
