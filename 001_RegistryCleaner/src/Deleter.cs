@@ -158,6 +158,7 @@ namespace RegistryCleaner
                         rKey = Registry.CurrentConfig;
                     else
                     {
+                        rKeyGroup.Close();
                         return false;
                     }
 
@@ -173,8 +174,9 @@ namespace RegistryCleaner
             }
             catch
             {
-                // Every failure, including a refused permission demand, returns false, and
-                // rKeyGroup is then not closed.
+                // Every failure, including a refused permission demand or a value that could not
+                // be deleted, closes rKeyGroup and returns false.
+                rKeyGroup.Close();
                 return false;
             }
             rKeyGroup.Close();
@@ -192,6 +194,10 @@ namespace RegistryCleaner
                 // Windows uses for a key's default value.
                 strName = strName.ToUpper().CompareTo("ДЕФОЛТ") == 0 ? "" : strName;
                 int i_return = RegDeleteValueA(hKey, strName);
+                // A value that is already gone (ERROR_FILE_NOT_FOUND) counts as deleted, as a
+                // missing key does; any other failure is thrown to DeleteRegistryKey.
+                if (i_return != 0 && i_return != 2)
+                    throw new System.ComponentModel.Win32Exception(i_return);
             }
         }
 
