@@ -176,7 +176,8 @@ namespace ReminderSystem.Localization
             if (manifestResourceStream != null)
             {
                 CleanMyPCXmlSerializer xmlDeserializer = new CleanMyPCXmlSerializer(thisType);
-                localizedResources = xmlDeserializer.Deserialize(manifestResourceStream) as ReminderSystemLocalizedResources;
+                using (manifestResourceStream)
+                    localizedResources = xmlDeserializer.Deserialize(manifestResourceStream) as ReminderSystemLocalizedResources;
                 
                 // English is loaded with replaceNullsFromEn false, which stops the recursion after
                 // one level.
