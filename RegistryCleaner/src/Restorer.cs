@@ -19,7 +19,7 @@ namespace RegistryCleaner
         /// Orders files by name, with null placed first; Restore relies on backup names sorting by
         /// the time they were made.
         /// </summary>
-        class DinoComparer : IComparer<FileInfo>
+        class FileNameComparer : IComparer<FileInfo>
         {
             #region Methods (1)
 
@@ -86,14 +86,14 @@ namespace RegistryCleaner
 
             FileInfo file = backupFiles.Find(x => x.Name == backupFileName);
 
-            DinoComparer dc = new DinoComparer();
+            FileNameComparer comparer = new FileNameComparer();
            // Drops every file whose name sorts before the chosen one, leaving the chosen backup
            // and every newer one.
-           int  count=backupFiles.RemoveAll(x=>dc.Compare(x,file)==-1);
+           backupFiles.RemoveAll(x=>comparer.Compare(x,file)==-1);
             
             // Files are sorted by name, then restored from the last one down, so newer backups are
             // undone first and the chosen one last, leaving its values as the final state.
-            backupFiles.Sort(new DinoComparer());
+            backupFiles.Sort(new FileNameComparer());
             while (backupFiles.Count > 0)
             {
                 RestoreBackup(backupFiles[backupFiles.Count-1].FullName);
