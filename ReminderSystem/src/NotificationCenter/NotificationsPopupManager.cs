@@ -37,7 +37,7 @@ namespace ReminderSystem.NotificationCenter
     {
       get
       {
-        if ((object) NotificationsPopupManager<T>._current == null)
+        if (NotificationsPopupManager<T>._current == null)
           NotificationsPopupManager<T>._current = new NotificationsPopupManager<T>();
         return NotificationsPopupManager<T>._current;
       }
@@ -64,10 +64,9 @@ namespace ReminderSystem.NotificationCenter
         Topmost = true
       };
       this.notificationContainer = this.notificationWindow.NotificationContainer;
-      NotificationsPopupContainer notificationContainer = this.notificationContainer;
       // Checked before any handler is attached, so a window without a container never receives
       // events.
-      if (notificationContainer == null)
+      if (this.notificationContainer == null)
         throw new NullReferenceException("NotificationContainer property of " + typeof (T).Name + " instance returns null.");
       this.notificationContainer.ParentWindowVisibilityStateRequested += new Common.EventHandler<NotificationsPopupContainer, bool>(this.notificationContainer_ParentWindowVisibilityStateRequested);
       this.notificationContainer.NotificationAttachStarted += new Common.EventHandler<INotificationsController, FrameworkElement>(this.notificationContainer_NotificationAttachStarted);
@@ -93,12 +92,12 @@ namespace ReminderSystem.NotificationCenter
     {
       // Invoke is synchronous, so any thread may call this. The caller waits until the container
       // has handled the notification on the window's thread.
-      this.notificationWindow.Dispatcher.Invoke(DispatcherPriority.Normal, (Delegate) new Common.Action(() => this.notificationContainer.Notify(notificationControl, showDuration)));
+      this.notificationWindow.Dispatcher.Invoke(DispatcherPriority.Normal, new Common.Action(() => this.notificationContainer.Notify(notificationControl, showDuration)));
     }
 
     public void Close(FrameworkElement notificationControl, bool canBeCanceled)
     {
-      this.notificationWindow.Dispatcher.Invoke(DispatcherPriority.Normal, (Delegate) new Common.Action(() => this.notificationContainer.Close(notificationControl, canBeCanceled)));
+      this.notificationWindow.Dispatcher.Invoke(DispatcherPriority.Normal, new Common.Action(() => this.notificationContainer.Close(notificationControl, canBeCanceled)));
     }
 
     public event Common.EventHandler<INotificationsController, FrameworkElement> NotificationAttachStarted;
@@ -119,26 +118,26 @@ namespace ReminderSystem.NotificationCenter
     {
       // Copying the delegate to a local first keeps a listener that unsubscribes between the null
       // check and the call from causing a null call.
-      Common.EventHandler<INotificationsController, FrameworkElement> commandInterruptedEventHandler = this.NotificationAttachStarted;
-      if (commandInterruptedEventHandler == null)
+      Common.EventHandler<INotificationsController, FrameworkElement> eventHandler = this.NotificationAttachStarted;
+      if (eventHandler == null)
         return;
-      commandInterruptedEventHandler((INotificationsController) this, notificationControl);
+      eventHandler(this, notificationControl);
     }
 
     private void RaiseNotificationAttached(FrameworkElement notificationControl)
     {
-      Common.EventHandler<INotificationsController, FrameworkElement> commandInterruptedEventHandler = this.NotificationAttached;
-      if (commandInterruptedEventHandler == null)
+      Common.EventHandler<INotificationsController, FrameworkElement> eventHandler = this.NotificationAttached;
+      if (eventHandler == null)
         return;
-      commandInterruptedEventHandler((INotificationsController) this, notificationControl);
+      eventHandler(this, notificationControl);
     }
 
     private void RaiseNotificationOpened(FrameworkElement notificationControl)
     {
-      Common.EventHandler<INotificationsController, FrameworkElement> commandInterruptedEventHandler = this.NotificationOpened;
-      if (commandInterruptedEventHandler == null)
+      Common.EventHandler<INotificationsController, FrameworkElement> eventHandler = this.NotificationOpened;
+      if (eventHandler == null)
         return;
-      commandInterruptedEventHandler((INotificationsController) this, notificationControl);
+      eventHandler(this, notificationControl);
     }
 
     /// <summary>
@@ -150,31 +149,31 @@ namespace ReminderSystem.NotificationCenter
       ForwardedEventHandler<INotificationsController, FrameworkElement, System.ComponentModel.CancelEventArgs> cancelEventHandler = this.NotificationClosing;
       if (cancelEventHandler == null)
         return;
-      cancelEventHandler((INotificationsController) this, notificationControl, e);
+      cancelEventHandler(this, notificationControl, e);
     }
 
     private void RaiseNotificationClosed(FrameworkElement notificationControl)
     {
-      Common.EventHandler<INotificationsController, FrameworkElement> commandInterruptedEventHandler = this.NotificationClosed;
-      if (commandInterruptedEventHandler == null)
+      Common.EventHandler<INotificationsController, FrameworkElement> eventHandler = this.NotificationClosed;
+      if (eventHandler == null)
         return;
-      commandInterruptedEventHandler((INotificationsController) this, notificationControl);
+      eventHandler(this, notificationControl);
     }
 
     private void RaiseNotificationDetachStarted(FrameworkElement notificationControl)
     {
-      Common.EventHandler<INotificationsController, FrameworkElement> commandInterruptedEventHandler = this.NotificationDetachStarted;
-      if (commandInterruptedEventHandler == null)
+      Common.EventHandler<INotificationsController, FrameworkElement> eventHandler = this.NotificationDetachStarted;
+      if (eventHandler == null)
         return;
-      commandInterruptedEventHandler((INotificationsController) this, notificationControl);
+      eventHandler(this, notificationControl);
     }
 
     private void RaiseNotificationDetached(FrameworkElement notificationControl)
     {
-      Common.EventHandler<INotificationsController, FrameworkElement> commandInterruptedEventHandler = this.NotificationDetached;
-      if (commandInterruptedEventHandler == null)
+      Common.EventHandler<INotificationsController, FrameworkElement> eventHandler = this.NotificationDetached;
+      if (eventHandler == null)
         return;
-      commandInterruptedEventHandler((INotificationsController) this, notificationControl);
+      eventHandler(this, notificationControl);
     }
 
     /// <summary>
