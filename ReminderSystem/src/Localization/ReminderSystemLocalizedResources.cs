@@ -121,7 +121,7 @@ namespace ReminderSystem.Localization
                     // keeps the previous culture and texts.
                     if (newLocRes != null)
                     {
-                        Common.Action stupidAction = null;
+                        Common.Action applyResourcesAction = null;
                         {
                             // Statics are updated before the window is refreshed. Invoke blocks
                             // until the window's thread has applied the new container.
@@ -130,8 +130,8 @@ namespace ReminderSystem.Localization
                             MainWindow currentMainWindow = MainWindow.Current;
                             if (currentMainWindow != null)
                                 currentMainWindow.Dispatcher.Invoke(
-                                    System.Windows.Threading.DispatcherPriority.Send, stupidAction
-                                    ?? (stupidAction = delegate
+                                    System.Windows.Threading.DispatcherPriority.Send, applyResourcesAction
+                                    ?? (applyResourcesAction = delegate
                                         {
                                             Common.Globalization.UILocalizer.SetLocalizedResourcesContainer(
                                                 currentMainWindow, newLocRes);

@@ -17,7 +17,7 @@ namespace ReminderSystem.Properties
     {
       get
       {
-        if (object.ReferenceEquals((object) ReminderSystem.Properties.Resources.resourceMan, (object) null))
+        if (object.ReferenceEquals(ReminderSystem.Properties.Resources.resourceMan, null))
           ReminderSystem.Properties.Resources.resourceMan = new System.Resources.ResourceManager("ReminderSystem.Properties.Resources", typeof (ReminderSystem.Properties.Resources).Assembly);
         return ReminderSystem.Properties.Resources.resourceMan;
       }
